@@ -174,7 +174,7 @@ public class NewWander : MonoBehaviour {
                     {
                         Debug.Log("Raycast HIT PLAYER");
                         bool isHidden = player.GetComponent<SprintAndCrouchComponent>().isHidden;
-                        if (playerInSight && isHidden)
+                        if (isHidden)
                         {
                             playerInSight = false;
                         }
