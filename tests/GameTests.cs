@@ -31,6 +31,8 @@ public class GameTests
 
     int Printed(string line) { return output.ToString().Split('\n').Count(l => l.Trim() == line); }
 
+    static object Speed() { return Value("Player.CharacterMotor.movement.maxForwardSpeed"); }
+
     static bool Seen() { return (bool)Value("Enemy.NewWander.playerInSight"); }
 
     [Fact]
@@ -179,12 +181,11 @@ public class GameTests
     {
         Level();
         Run("hold 50 LeftShift");
-        Assert.Equal(20f, Value("Player.CharacterMotor.movement.maxForwardSpeed"));
-        float stamina = (float)Value("Player.SprintAndCrouchComponent.staminaCur");
-        Assert.Equal(75f, stamina);
+        Assert.Equal(20f, Speed());
+        Assert.Equal(75f, Value("Player.SprintAndCrouchComponent.staminaCur"));
         Assert.Equal(new Vector3(175, 20), Value("StaminaBar.transform.position"));
         Run("wait 50");
-        Assert.Equal(7f, Value("Player.CharacterMotor.movement.maxForwardSpeed"));
+        Assert.Equal(7f, Speed());
         Assert.Equal(90f, Value("Player.SprintAndCrouchComponent.staminaCur"));
     }
 
@@ -195,10 +196,10 @@ public class GameTests
         Run("hold 200 LeftShift");
         Assert.Equal(true, Value("Player.SprintAndCrouchComponent.rest"));
         Run("hold 70 LeftShift");
-        Assert.Equal(7f, Value("Player.CharacterMotor.movement.maxForwardSpeed"));
+        Assert.Equal(7f, Speed());
         Run("hold 10 LeftShift");
         Assert.Equal(false, Value("Player.SprintAndCrouchComponent.rest"));
-        Assert.Equal(20f, Value("Player.CharacterMotor.movement.maxForwardSpeed"));
+        Assert.Equal(20f, Speed());
     }
 
     [Fact]
@@ -208,7 +209,7 @@ public class GameTests
         Run("hold 1 Q");
         Assert.Equal(true, Value("Torch.activeSelf"));
         Run("hold 30 C");
-        Assert.Equal(1f, Value("Player.CharacterMotor.movement.maxForwardSpeed"));
+        Assert.Equal(1f, Speed());
         Assert.InRange(((Vector3)Value("Player.transform.localScale")).y, 0.5f, 0.53f);
         Assert.Equal(true, Value("StealthDim.activeSelf"));
         Assert.Equal(false, Value("Torch.activeSelf"));
