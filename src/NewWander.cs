@@ -137,6 +137,7 @@ public class NewWander : MonoBehaviour {
         {
             chaseTimer = 0;
             chasing = false;
+            agent.speed = wanderSpeed;
         }       
     }
 

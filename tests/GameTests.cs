@@ -159,6 +159,7 @@ public class GameTests
         Assert.Equal(true, Value("Enemy.NewWander.chasing"));
         Run("wait 20");
         Assert.Equal(false, Value("Enemy.NewWander.chasing"));
+        Assert.Equal(5f, Value("Enemy.NavMeshAgent.speed"));
         Assert.Equal(0, Printed("play kill"));
     }
 
