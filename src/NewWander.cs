@@ -14,8 +14,8 @@ public class NewWander : MonoBehaviour {
 
     float wanderRange = 100;
 
-    float patrolWaitTimer = 6;
-    float chaseWaitTimer = 3;
+    float patrolWaitTime = 6;
+    float chaseWaitTime = 3;
 
     private Vector3 startPosition;
     NavMeshAgent agent;
@@ -98,7 +98,7 @@ public class NewWander : MonoBehaviour {
 
         // A new destination is picked every 6 s of wandering, whether or not the last one was
         // reached.
-        if(patrolTimer >= patrolWaitTimer)
+        if(patrolTimer >= patrolWaitTime)
         {
             // A random point within ±wanderRange of the start, a 200 by 200 square for a range of
             // 100.
@@ -133,7 +133,7 @@ public class NewWander : MonoBehaviour {
 
         Debug.Log(chaseTimer);
 
-        if(chaseTimer >= chaseWaitTimer)
+        if(chaseTimer >= chaseWaitTime)
         {
             chaseTimer = 0;
             chasing = false;
