@@ -112,8 +112,7 @@ public class NewWander : MonoBehaviour {
                 targetPoint = startPosition + new Vector3(Random.Range(-wanderRange, wanderRange), 0, Random.Range(-wanderRange,wanderRange));
             }
 
-            Vector3 target = hit.position;
-            NewDestination(target);
+            NewDestination(hit.position);
             patrolTimer = 0;
         }
     }
